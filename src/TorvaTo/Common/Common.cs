@@ -1,0 +1,95 @@
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Management.Automation;
+using System.Net.NetworkInformation;
+using System.Windows.Controls;
+using Microsoft.VisualBasic.FileIO;
+
+namespace TorvaTo.Common
+{
+    /// <summary>
+    /// Helpers that find device IP addresses from the local ARP table.
+    /// </summary>
+    public static class Common
+    {
+        /// <summary>
+        /// Writes the ARP results to Ips.csv in the current directory and reads them back, so the
+        /// result depends on the working directory.
+        /// </summary>
+        public static List<string> GetAllIps()
+        {
+            var filePath = @"Ips.csv";
+            List<string> gwl = GetGateways();
+            // Every gateway run writes to the same file, so only the last gateway's entries
+            // survive to be read.
+            GetIpsUsingShell(gwl, filePath);
+            var result= ReadCsv(filePath);
+            return result;
+        }
+
+        private static List<string> GetGateways()
+        {
+            var allNetInt = NetworkInterface.GetAllNetworkInterfaces();
+            var gws = NetworkInterface.GetAllNetworkInterfaces()
+                .SelectMany(ni => ni.GetIPProperties().GatewayAddresses, (ni, gw) => gw.Address)
+                .Select(g => g.ToString()).ToList();
+            return gws;
+        }
+
+        private static void GetIpsUsingShell(List<string> Gws, string filename)
+        {
+            var ipsFound = new List<string>();
+            foreach (var gw in Gws)
+            {
+                using (var pws = PowerShell.Create())
+                {
+                    // Keeps only dynamic ARP entries whose line matches the gateway text, turns
+                    // runs of spaces into commas, and writes just the IPv4 column.
+                    var scriptText = @"param($gw, $filename) (arp.exe -a|select-string ""$gw.* dynam"") -replace ' +',','| convertfrom-csv -header Computername,IPv4,x,Vendor | select IPv4  | Out-File "".\$filename""";
+                    pws.AddScript(scriptText);
+                    pws.AddParameter("gw", gw);
+                    pws.AddParameter("filename", filename);
+                    pws.Invoke();
+                }
+
+            }
+        }
+        /// <summary>
+        /// Returns the first field of each data row; throws if the file is missing, so
+        /// GetIpsUsingShell must run first.
+        /// </summary>
+        private static List<string> ReadCsv(string filename)
+        {
+            var ips = new List<string>();
+            var filePath = @".\" + filename;
+            // Open the file
+            using (TextFieldParser parser = new TextFieldParser(filePath))
+            {
+                // Skip over commented lines
+                parser.CommentTokens = new string[] { "#" };
+                // Set the delimeters
+                parser.SetDelimiters(",");
+                // Fields may be enclosed in quotes
+                parser.HasFieldsEnclosedInQuotes = true;
+                // Out-File writes a blank line, a header and an underline before the values; these
+                // three reads skip them.
+                parser.ReadLine();
+                parser.ReadLine();
+                parser.ReadLine();
+
+                while (!parser.EndOfData)
+                {
+                    // Read the line
+                    string[] fields = parser.ReadFields();
+                    // Get the fields of the current line
+                    var ip = fields[0];
+                    ips.Add(ip);
+                }
+            }
+            return ips;
+
+        }
+
+    }
+}

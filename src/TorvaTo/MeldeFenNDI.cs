@@ -1,0 +1,15 @@
+using Newtonsoft.Json;
+
+namespace TorvaTo
+{
+    /// <summary>
+    /// Holds one device's address, port, host name and type.
+    /// </summary>
+    public class MeldeFenNDI
+    {
+        public string ipAddress;
+        public int portNum;
+        public string hostname;
+        public MeldeFenDeviceType deviceType;
+    }
+}
