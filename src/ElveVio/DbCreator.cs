@@ -64,11 +64,12 @@ namespace ElveVio
             executeQuery(sqlCommandGroup);
 
         }
-        public void executeQuery(string sqlCommand)
+        public void executeQuery(string sqlCommand, params SQLiteParameter[] parameters)
         {
                 // A fresh command per call leaves the shared command free for the reader methods.
                 SQLiteCommand sqliteCmd = dbConnection.CreateCommand();
                 sqliteCmd.CommandText = sqlCommand;
+                sqliteCmd.Parameters.AddRange(parameters);
                 sqliteCmd.ExecuteNonQuery();
         }
         /// <summary>
@@ -134,17 +135,12 @@ namespace ElveVio
             return grp;
         }
         /// <summary>
-        /// Runs the same statement three times, so an insert that is not guarded by the unique
-        /// constraints is applied three times.
+        /// Runs the statement once, with its values as parameters.
         /// </summary>
-        public void fillTable(string query)
+        public void fillTable(string query, params SQLiteParameter[] parameters)
         {
             sqlCommandSource = query;
-            executeQuery(sqlCommandSource);
-            sqlCommandDestination = query;
-            executeQuery(sqlCommandDestination);
-            sqlCommandGroup = query;
-            executeQuery(sqlCommandGroup);
+            executeQuery(sqlCommandSource, parameters);
         }
 
     }

@@ -11,18 +11,6 @@ namespace ElveVio
     /// </summary>
     public partial class TForm_AC : Window
     {
-        /// <summary>
-        /// Held from construction for the dialog's lifetime.
-        /// </summary>
-        MainWindow mainWindow;
-        public String ResponseText { get; set; } = null;
-
-        public TForm_AC(MainWindow main)
-        {
-            InitializeComponent();
-            mainWindow = main;
-        }
-
         private void Click_Close(object sender, RoutedEventArgs e)
         {
             // Closing without OK leaves DialogResult unset, so ShowDialog does not return true.
@@ -32,7 +20,7 @@ namespace ElveVio
 
         private void Click_OK(object sender, RoutedEventArgs e)
         {
-            ResponseText = txt_Code.Text;
+            ResponseText = ActivationCode.Text;
             // Setting DialogResult closes the dialog and makes ShowDialog return true.
             DialogResult = true;
         }

@@ -95,8 +95,6 @@ namespace ElveVio
                     Process.GetCurrentProcess().Kill();
                 }
             }
-            // Reached even after Close() returns, so this button ends the process on every path.
-            Process.GetCurrentProcess().Kill();
         }
 
         private void Eval_Code(object sender, RoutedEventArgs e)

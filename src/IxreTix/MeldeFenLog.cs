@@ -33,8 +33,8 @@ namespace IxreTix
 
             switch (type)
             {
-                // Norm and any unlisted value go to the process log; Error, PingError and
-                // Exception all go to the error log.
+                // Norm and any unlisted value go to the process log; Error and PingError go to
+                // the error log, Exception to the exceptions log.
                 default:
                     fileName = LogFilesDir + MeldeFenProcessLogFile;
                     break;
@@ -48,7 +48,7 @@ namespace IxreTix
                     break;
 
                 case MsgType.Exception:
-                    fileName = LogFilesDir + MeldeFenErrorLogFile;
+                    fileName = LogFilesDir + MeldeFenExceptionLogFile;
                     break;
             }
 

@@ -11,5 +11,13 @@ namespace TorvaTo
         public int portNum;
         public string hostname;
         public MeldeFenDeviceType deviceType;
+
+        /// <summary>
+        /// What a list shows of the device, since bindings can't read fields.
+        /// </summary>
+        public override string ToString()
+        {
+            return hostname + " " + ipAddress;
+        }
     }
 }

@@ -1,0 +1,7 @@
+namespace TorvaTo
+{
+    public enum MeldeFenDeviceType
+    {
+        MeldeFen,
+    }
+}
