@@ -168,7 +168,8 @@ namespace TorvaTo
                     // equals the enum name MeldeFen.
                     bool isMeldeFenIp = (jsonReply != null && jsonReply.manufacturer.Equals("MeldeFen") && jsonReply.DeviceType.Equals(MeldeFenDeviceType.MeldeFen.ToString()));
                     if (isMeldeFenIp)
-                        _meldeFenList.Add(new MeldeFenNDI() { deviceType = MeldeFenDeviceType.MeldeFen, ipAddress = checkIp, portNum = portNum, hostname = jsonReply.MyHostName });
+                        lock (_sourceLock)
+                            _meldeFenList.Add(new MeldeFenNDI() { deviceType = MeldeFenDeviceType.MeldeFen, ipAddress = checkIp, portNum = portNum, hostname = jsonReply.MyHostName });
 
                 }
             }
@@ -218,7 +219,10 @@ namespace TorvaTo
 
         private void removeMeldeFenFromMeldeFenList(MeldeFenNDI meldeFen)
         {
-            _meldeFenList.Remove(meldeFen);
+            lock (_sourceLock)
+            {
+                _meldeFenList.Remove(meldeFen);
+            }
         }
 
         #endregion FindThreadProc 1
@@ -326,8 +330,11 @@ namespace TorvaTo
                         })
                         .ToList();
 
-                    foreach (var item in output)
-                        _meldeFenList.Add(item);
+                    lock (_sourceLock)
+                    {
+                        foreach (var item in output)
+                            _meldeFenList.Add(item);
+                    }
                 }
             }
             catch (Exception ex)
@@ -364,9 +371,12 @@ namespace TorvaTo
                     // Check cached list against advertised IPs and remove the missing ones
                     var tempList = _meldeFenListCopy.Where(bd => !meldeFensIps.Contains(bd.ipAddress)).ToList();
 
-                    foreach (var ip in tempList)
+                    lock (_sourceLock)
                     {
-                        _meldeFenList.Remove(ip);
+                        foreach (var ip in tempList)
+                        {
+                            _meldeFenList.Remove(ip);
+                        }
                     }
                 }
             }

@@ -21,8 +21,6 @@ namespace TorvaTo.Common
         {
             var filePath = @"Ips.csv";
             List<string> gwl = GetGateways();
-            // Every gateway run writes to the same file, so only the last gateway's entries
-            // survive to be read.
             GetIpsUsingShell(gwl, filePath);
             var result= ReadCsv(filePath);
             return result;
@@ -45,15 +43,17 @@ namespace TorvaTo.Common
                 using (var pws = PowerShell.Create())
                 {
                     // Keeps only dynamic ARP entries whose line matches the gateway text, turns
-                    // runs of spaces into commas, and writes just the IPv4 column.
-                    var scriptText = @"param($gw, $filename) (arp.exe -a|select-string ""$gw.* dynam"") -replace ' +',','| convertfrom-csv -header Computername,IPv4,x,Vendor | select IPv4  | Out-File "".\$filename""";
+                    // runs of spaces into commas, and returns just the IPv4 column.
+                    var scriptText = @"param($gw) (arp.exe -a|select-string ""$gw.* dynam"") -replace ' +',','| convertfrom-csv -header Computername,IPv4,x,Vendor | select -ExpandProperty IPv4";
                     pws.AddScript(scriptText);
                     pws.AddParameter("gw", gw);
-                    pws.AddParameter("filename", filename);
-                    pws.Invoke();
+                    ipsFound.AddRange(pws.Invoke().Select(ip => ip.ToString()));
                 }
 
             }
+            // Writes every gateway's entries once, after a blank line, a header and an underline
+            // as Out-File lays out a table.
+            File.WriteAllLines(filename, new[] { "", "IPv4", "----" }.Concat(ipsFound));
         }
         /// <summary>
         /// Returns the first field of each data row; throws if the file is missing, so
