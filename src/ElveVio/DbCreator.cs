@@ -77,61 +77,61 @@ namespace ElveVio
         /// favSources layout. The returned list is a field reused on every call, so callers holding
         /// an earlier result see it cleared.
         /// </summary>
-        public List<favSources> checkIfTableContainsData(string tableName)
+        public List<favSources> readSources(string tableName)
         {
             fav.Clear();
             // The table name is concatenated into the SQL, so it must come from code and not from
             // user input.
             command.CommandText = "SELECT * FROM " + tableName;
-            SQLiteDataReader recordSetBucket = command.ExecuteReader();
-            if (recordSetBucket.HasRows)
+            SQLiteDataReader reader = command.ExecuteReader();
+            if (reader.HasRows)
             {
-                while(recordSetBucket.Read())
+                while(reader.Read())
                 {
-                    favSources fv = new favSources(recordSetBucket.GetString(1), recordSetBucket.GetString(2));
+                    favSources fv = new favSources(reader.GetString(1), reader.GetString(2));
                     fav.Add(fv);
                 }
             }
-            recordSetBucket.Close();
-            recordSetBucket.Dispose();
+            reader.Close();
+            reader.Dispose();
             return fav;
         }
 
-        public List<favDestinations> checkIfTableContainsDestinations(string tableName)
+        public List<favDestinations> readDestinations(string tableName)
         {
             Dest.Clear();
             command.CommandText = "SELECT * FROM " + tableName;
-            SQLiteDataReader recordSetBucket = command.ExecuteReader();
-            if (recordSetBucket.HasRows)
+            SQLiteDataReader reader = command.ExecuteReader();
+            if (reader.HasRows)
             {
-                while (recordSetBucket.Read())
+                while (reader.Read())
                 {
-                    favDestinations fv = new favDestinations(recordSetBucket.GetString(1), recordSetBucket.GetString(2),0,null);
+                    favDestinations fv = new favDestinations(reader.GetString(1), reader.GetString(2),0,null);
                     Dest.Add(fv);
                 }
             }
 
-            recordSetBucket.Close();
-            recordSetBucket.Dispose();
+            reader.Close();
+            reader.Dispose();
             return Dest;
         }
-        public List<Group> checkIfTableContainsGroupOne(string tableName)
+        public List<Group> readGroups(string tableName)
         {
             grp.Clear();
             command.CommandText = "SELECT * FROM " + tableName;
-            SQLiteDataReader recordSetBucket = command.ExecuteReader();
-            if (recordSetBucket.HasRows)
+            SQLiteDataReader reader = command.ExecuteReader();
+            if (reader.HasRows)
             {
-                while (recordSetBucket.Read())
+                while (reader.Read())
                 {
                     // Column order must match Destination_Group: group number, host, address,
                     // port, source host, source address.
-                    Group gp = new Group(recordSetBucket.GetString(1), recordSetBucket.GetString(2), recordSetBucket.GetString(3), recordSetBucket.GetInt32(4), recordSetBucket.GetString(5), recordSetBucket.GetString(6));
+                    Group gp = new Group(reader.GetString(1), reader.GetString(2), reader.GetString(3), reader.GetInt32(4), reader.GetString(5), reader.GetString(6));
                     grp.Add(gp);
                 }
             }
-            recordSetBucket.Close();
-            recordSetBucket.Dispose();
+            reader.Close();
+            reader.Dispose();
             return grp;
         }
         /// <summary>

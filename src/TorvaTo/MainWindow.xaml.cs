@@ -98,8 +98,8 @@ namespace TorvaTo
         /// </summary>
         private void ShowFavourites()
         {
-            FavouriteSources.ItemsSource = m_dbCreator.checkIfTableContainsData("favSources").ToList();
-            FavouriteDestinations.ItemsSource = m_dbCreator.checkIfTableContainsDestinations("favDestinations").ToList();
+            FavouriteSources.ItemsSource = m_dbCreator.readSources("favSources").ToList();
+            FavouriteDestinations.ItemsSource = m_dbCreator.readDestinations("favDestinations").ToList();
         }
 
         /// <summary>

@@ -42,13 +42,13 @@ namespace TorvaTo.Tests
 
             // A second start opens the same file.
             DbCreator reopened = OpenDb();
-            favSources source = Assert.Single(reopened.checkIfTableContainsData("favSources"));
+            favSources source = Assert.Single(reopened.readSources("favSources"));
             Assert.Equal("Studio's cam", source.Host_name);
             Assert.Equal("192.0.2.10", source.ip_address);
-            favDestinations destination = Assert.Single(reopened.checkIfTableContainsDestinations("favDestinations"));
+            favDestinations destination = Assert.Single(reopened.readDestinations("favDestinations"));
             Assert.Equal("screen", destination.Host_name);
             Assert.Equal("192.0.2.20", destination.ip_address);
-            Group group = Assert.Single(reopened.checkIfTableContainsGroupOne("Destination_Group"));
+            Group group = Assert.Single(reopened.readGroups("Destination_Group"));
             Assert.Equal(new object[] { "1", "screen", "192.0.2.20", 5960, "Studio's cam", "192.0.2.10" },
                 new object[] { group.Group_Number, group.Host_name, group.ip_address, group.Port_Number, group.Src_Host_name, group.Src_ip_address });
         }
