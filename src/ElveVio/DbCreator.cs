@@ -43,14 +43,12 @@ namespace ElveVio
         }
         public string createDbConnection()
         {
-            string conn;
             string dbConnPath = string.Format("Data Source={0};", dbFilePath);
-            conn = dbConnPath;
             dbConnection = new SQLiteConnection(dbConnPath);
             dbConnection.Open();
             command = dbConnection.CreateCommand();
 
-            return conn;
+            return dbConnPath;
         }
         public void createTables()
         {
@@ -139,8 +137,7 @@ namespace ElveVio
         /// </summary>
         public void fillTable(string query, params SQLiteParameter[] parameters)
         {
-            sqlCommandSource = query;
-            executeQuery(sqlCommandSource, parameters);
+            executeQuery(query, parameters);
         }
 
     }

@@ -20,7 +20,7 @@ namespace TorvaTo
         {
             m_ndiReceiveViewer.IsAudioEnabled = true;
             NewTek.NDIlib.tally_t state = default(NewTek.NDIlib.tally_t);
-            bool ok = NewTek.NDIlib.send_get_tally(IntPtr.Zero, ref state, 0);
+            NewTek.NDIlib.send_get_tally(IntPtr.Zero, ref state, 0);
 
         }
         public void headsetDisabled()

@@ -296,7 +296,7 @@ namespace TorvaTo
             List<string> newIps = null;
             // Works on a snapshot so the LINQ queries never enumerate the live collection while it
             // changes.
-            var _meldeFenListCopy = _meldeFenList.Select(r => r).ToList();
+            var _meldeFenListCopy = _meldeFenList.ToList();
 
             try
             {
@@ -355,7 +355,7 @@ namespace TorvaTo
                 // Loop thru MeldeFenLst and remove those no longer advertised
                 if (_meldeFenList != null && _meldeFenList.Count > 0)
                 {
-                    var _meldeFenListCopy = _meldeFenList.Select(r => r).ToList();
+                    var _meldeFenListCopy = _meldeFenList.ToList();
 
                     ILookup<string, string> domains = await ZeroconfResolver.BrowseDomainsAsync();
 

@@ -41,7 +41,6 @@ namespace TorvaTo
 
         private void SourcesListBox_Loaded(object sender, RoutedEventArgs e)
         {
-            Point mousePosition = Mouse.GetPosition(Application.Current.MainWindow);
             // The window is placed at the point given to the constructor, not at the cursor's
             // position when the list loads.
             this.Left = m_mousePoint.X;

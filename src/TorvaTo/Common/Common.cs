@@ -22,13 +22,11 @@ namespace TorvaTo.Common
             var filePath = @"Ips.csv";
             List<string> gwl = GetGateways();
             GetIpsUsingShell(gwl, filePath);
-            var result= ReadCsv(filePath);
-            return result;
+            return ReadCsv(filePath);
         }
 
         private static List<string> GetGateways()
         {
-            var allNetInt = NetworkInterface.GetAllNetworkInterfaces();
             var gws = NetworkInterface.GetAllNetworkInterfaces()
                 .SelectMany(ni => ni.GetIPProperties().GatewayAddresses, (ni, gw) => gw.Address)
                 .Select(g => g.ToString()).ToList();
