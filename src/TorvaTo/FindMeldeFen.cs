@@ -100,7 +100,7 @@ namespace TorvaTo
             }
         }
 
-        #region FindThreadProc 1
+        #region HTTP route
 
         /// <summary>
         /// HTTP-based route. It runs its three steps back to back with no pause between passes.
@@ -139,10 +139,10 @@ namespace TorvaTo
         [Obsolete]
         private async Task CheckKnownIpsAsync()
         {
-            var MeldeFenIps = _meldeFenList.Select(d => d.ipAddress).ToList();
+            var meldeFenIps = _meldeFenList.Select(d => d.ipAddress).ToList();
 
             // Re-probes known IPs that are not currently in the device list.
-            var tempList = knownIps.Where(ip => MeldeFenIps.Contains(ip) == false).ToList();
+            var tempList = knownIps.Where(ip => meldeFenIps.Contains(ip) == false).ToList();
             foreach (var ip in tempList)
                 await HandleForMeldeFenIp(ip);
 
@@ -225,7 +225,7 @@ namespace TorvaTo
             }
         }
 
-        #endregion FindThreadProc 1
+        #endregion HTTP route
 
         #region GetAllIpsInNetwork
 
@@ -254,7 +254,7 @@ namespace TorvaTo
 
         #endregion GetAllIpsInNetwork
 
-        #region FindThreadProc 2
+        #region mDNS route
 
         private async void FindThreadProcMDNSAsync()
         {
@@ -286,7 +286,7 @@ namespace TorvaTo
             IEnumerable<IZeroconfHost> meldeFens = responses.Where(r => r.ToString().ToLower().Contains("meldefen"));
 
             var ipsFromResponse = responses.Select(r => r.IPAddress).ToList();
-            var Ips = ipsFromResponse.Where(ip => knownIps.Contains(ip) == false).ToList();
+            var ips = ipsFromResponse.Where(ip => knownIps.Contains(ip) == false).ToList();
 
             return newIps;
         }
@@ -296,7 +296,7 @@ namespace TorvaTo
             List<string> newIps = null;
             // Works on a snapshot so the LINQ queries never enumerate the live collection while it
             // changes.
-            var _meldeFenListCopy = _meldeFenList.ToList();
+            var meldeFenListCopy = _meldeFenList.ToList();
 
             try
             {
@@ -309,11 +309,11 @@ namespace TorvaTo
                         .Select(g => g.Key)
                     );
 
-                var MeldeFenIps = _meldeFenListCopy.Select(bd => bd.ipAddress).ToList();
+                var meldeFenIps = meldeFenListCopy.Select(device => device.ipAddress).ToList();
                 // A host counts as new only when its IP is not already in the list. Hosts already
                 // listed keep their first port and host name.
                 newIps =
-                    meldeFens.Where(ip => !MeldeFenIps.Contains(ip.IPAddress))
+                    meldeFens.Where(host => !meldeFenIps.Contains(host.IPAddress))
                     .Select(r => r.IPAddress).ToList();
 
                 if (newIps.Count > 0)
@@ -355,7 +355,7 @@ namespace TorvaTo
                 // Loop thru MeldeFenLst and remove those no longer advertised
                 if (_meldeFenList != null && _meldeFenList.Count > 0)
                 {
-                    var _meldeFenListCopy = _meldeFenList.ToList();
+                    var meldeFenListCopy = _meldeFenList.ToList();
 
                     ILookup<string, string> domains = await ZeroconfResolver.BrowseDomainsAsync();
 
@@ -369,13 +369,13 @@ namespace TorvaTo
                                  .Select(r => r.IPAddress).ToList();
 
                     // Check cached list against advertised IPs and remove the missing ones
-                    var tempList = _meldeFenListCopy.Where(bd => !meldeFensIps.Contains(bd.ipAddress)).ToList();
+                    var tempList = meldeFenListCopy.Where(device => !meldeFensIps.Contains(device.ipAddress)).ToList();
 
                     lock (_sourceLock)
                     {
-                        foreach (var ip in tempList)
+                        foreach (var meldeFen in tempList)
                         {
-                            _meldeFenList.Remove(ip);
+                            _meldeFenList.Remove(meldeFen);
                         }
                     }
                 }
@@ -386,7 +386,7 @@ namespace TorvaTo
             }
         }
 
-        #endregion FindThreadProc 2
+        #endregion mDNS route
 
         #endregion Methods
 

@@ -20,23 +20,23 @@ namespace TorvaTo.Common
         public static List<string> GetAllIps()
         {
             var filePath = @"Ips.csv";
-            List<string> gwl = GetGateways();
-            GetIpsUsingShell(gwl, filePath);
+            List<string> gateways = GetGateways();
+            GetIpsUsingShell(gateways, filePath);
             return ReadCsv(filePath);
         }
 
         private static List<string> GetGateways()
         {
-            var gws = NetworkInterface.GetAllNetworkInterfaces()
+            var gateways = NetworkInterface.GetAllNetworkInterfaces()
                 .SelectMany(ni => ni.GetIPProperties().GatewayAddresses, (ni, gw) => gw.Address)
                 .Select(g => g.ToString()).ToList();
-            return gws;
+            return gateways;
         }
 
-        private static void GetIpsUsingShell(List<string> Gws, string filename)
+        private static void GetIpsUsingShell(List<string> gateways, string filename)
         {
             var ipsFound = new List<string>();
-            foreach (var gw in Gws)
+            foreach (var gw in gateways)
             {
                 using (var pws = PowerShell.Create())
                 {
