@@ -7,7 +7,7 @@ using System.Diagnostics;
 namespace ElveVio
 {
     /// <summary>
-    /// Interaction logic for tform_ac.xaml
+    /// Interaction logic for TForm_AC.xaml
     /// </summary>
     public partial class TForm_AC : Window
     {
